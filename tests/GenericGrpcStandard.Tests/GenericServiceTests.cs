@@ -92,12 +92,21 @@ namespace GenericGrpcStandard.Tests
 		}
 
 		[Fact]
-		public void UnknownServiceOrMethodThrowsInvalidOperation()
+		public async Task UnknownServiceOrMethodThrowsInvalidOperation()
 		{
 			var service = Assert.Throws<InvalidOperationException>(() => client.Invoke<Int32Value, Int32Value>(channel, "Letters", "Double", three));
 			Assert.Contains("Letters", service.Message);
 			var method = Assert.Throws<InvalidOperationException>(() => client.Invoke<Int32Value, Int32Value>(channel, "Numbers", "Count", three));
 			Assert.Contains("Count", method.Message);
+
+			// A streamed call fails while its outputs are read.
+			var streamed = client.InvokeStreamed<Int32Value, Int32Value>(channel, "Numbers", "Double", three, CancellationToken.None);
+			Assert.IsType<RpcException>(Assert.Throws<InvalidOperationException>(() => Values(streamed)).InnerException);
+			var streamedAsync = await client.InvokeStreamedAsync<Int32Value, Int32Value>(channel, "Numbers", "Double", three, CancellationToken.None);
+			Assert.Throws<InvalidOperationException>(() => Values(streamedAsync));
+			var lookup = await client.InvokeStreamedLookupAsync<Int32Value, Int32Value>("key", "Numbers", "Double", three,
+				key => Task.FromResult(channel), key => Task.CompletedTask, CancellationToken.None);
+			Assert.Throws<InvalidOperationException>(() => Values(lookup));
 		}
 	}
 }

@@ -145,7 +145,7 @@ namespace GenericGrpcStandard.Client
 						Param = p
 					};
 					var client = new Protos.GenericTransport.GenericTransportClient(channel);
-					return GetOutputStream<TOutput>(client, request, outputTranslator, cancellationToken);
+					return WrapRpcExceptions(GetOutputStream<TOutput>(client, request, outputTranslator, cancellationToken));
 				}
 				catch (RpcException exception)
 				{
@@ -193,7 +193,7 @@ namespace GenericGrpcStandard.Client
 						Param = p
 					};
 					var client = new Protos.GenericTransport.GenericTransportClient(channel);
-					return GetOutputStream<TOutput>(client, request, outputTranslator, cancellationToken);
+					return WrapRpcExceptions(GetOutputStream<TOutput>(client, request, outputTranslator, cancellationToken));
 				}
 				catch (RpcException exception)
 				{
@@ -229,13 +229,36 @@ namespace GenericGrpcStandard.Client
 						Method = methodId,
 						Param = p
 					};
-					return GetOutputStream<TOutput>(connectionKey, request, outputTranslator, setup, cleanup, cancellationToken);
+					return WrapRpcExceptions(GetOutputStream<TOutput>(connectionKey, request, outputTranslator, setup, cleanup, cancellationToken));
 				}
 				catch (RpcException exception)
 				{
 					throw new InvalidOperationException(exception.Message, exception);
 				}
 			});
+
+		/// <summary>
+		/// Reads the outputs as they are enumerated, throwing an RPC exception raised meanwhile
+		/// as an <see cref="InvalidOperationException"/> with the RpcException as its inner exception.
+		/// </summary>
+		/// <typeparam name="TOutput">Output stream element type.</typeparam>
+		/// <param name="outputs">The lazily read output stream.</param>
+		private static IEnumerable<TOutput> WrapRpcExceptions<TOutput>(IEnumerable<TOutput> outputs)
+		{
+			using IEnumerator<TOutput> enumerator = outputs.GetEnumerator();
+			while (true)
+			{
+				try
+				{
+					if (!enumerator.MoveNext()) yield break;
+				}
+				catch (RpcException exception)
+				{
+					throw new InvalidOperationException(exception.Message, exception);
+				}
+				yield return enumerator.Current;
+			}
+		}
 
 		/// <summary>
 		/// Provides a wrapping<see cref="IEnumerable{T}"/> around the stream of server-streamed outputs for the specified service Method.
@@ -252,7 +275,7 @@ namespace GenericGrpcStandard.Client
 			CancellationToken cancellationToken) where TOutput : IMessage<TOutput>, new()
 		{
 			using var call = client.InvokeStreamed(inputPacket);
-			while (call.ResponseStream.MoveNext(cancellationToken).Result)
+			while (call.ResponseStream.MoveNext(cancellationToken).GetAwaiter().GetResult())
 			{
 				ServiceResponse output = call.ResponseStream.Current;
 				TOutput outputType = translator.FromAny(output.Response);
@@ -272,7 +295,7 @@ namespace GenericGrpcStandard.Client
 			CancellationToken cancellationToken)
 			where TOutput : IMessage<TOutput>, new()
 		{
-			Channel channel = Task.Run(async () => await setup.Invoke(connectionKey).ConfigureAwait(false)).Result;
+			Channel channel = Task.Run(async () => await setup.Invoke(connectionKey).ConfigureAwait(false)).GetAwaiter().GetResult();
 			if (channel == default) yield break;
 
 			try
@@ -280,7 +303,7 @@ namespace GenericGrpcStandard.Client
 				var client = new Protos.GenericTransport.GenericTransportClient(channel);
 
 				using var call = client.InvokeStreamed(inputPacket);
-				while (call.ResponseStream.MoveNext(cancellationToken).Result)
+				while (call.ResponseStream.MoveNext(cancellationToken).GetAwaiter().GetResult())
 				{
 					ServiceResponse output = call.ResponseStream.Current;
 					TOutput outputType = translator.FromAny(output.Response);
