@@ -43,12 +43,11 @@ namespace GenericGrpcStandard.Client
 			try
 			{
 
-				Google.Protobuf.WellKnownTypes.Any p = inputTranslator.ToAny(input);
 				var request = new ServiceRequest
 				{
 					Service = serviceId,
 					Method = methodId,
-					Param = p
+					Param = inputTranslator.ToAny(input)
 				};
 				var client = new Protos.GenericTransport.GenericTransportClient(channel);
 				ServiceResponse response = client.Invoke(request);
@@ -86,12 +85,11 @@ namespace GenericGrpcStandard.Client
 			IMessageTranslator<TOutput> outputTranslator = new MessageTranslator<TOutput>();
 			try
 			{
-				Google.Protobuf.WellKnownTypes.Any p = inputTranslator.ToAny(input);
 				var request = new ServiceRequest
 				{
 					Service = serviceId,
 					Method = methodId,
-					Param = p
+					Param = inputTranslator.ToAny(input)
 				};
 				var client = new Protos.GenericTransport.GenericTransportClient(channel);
 				ServiceResponse response = await client.InvokeAsync(request);
@@ -137,12 +135,11 @@ namespace GenericGrpcStandard.Client
 				{
 					IMessageTranslator<TInput> inputTranslator = new MessageTranslator<TInput>();
 					IMessageTranslator<TOutput> outputTranslator = new MessageTranslator<TOutput>();
-					Google.Protobuf.WellKnownTypes.Any p = inputTranslator.ToAny(input);
 					var request = new ServiceRequest
 					{
 						Service = serviceId,
 						Method = methodId,
-						Param = p
+						Param = inputTranslator.ToAny(input)
 					};
 					var client = new Protos.GenericTransport.GenericTransportClient(channel);
 					return WrapRpcExceptions(GetOutputStream<TOutput>(client, request, outputTranslator, cancellationToken));
@@ -185,12 +182,11 @@ namespace GenericGrpcStandard.Client
 				{
 					IMessageTranslator<TInput> inputTranslator = new MessageTranslator<TInput>();
 					IMessageTranslator<TOutput> outputTranslator = new MessageTranslator<TOutput>();
-					Google.Protobuf.WellKnownTypes.Any p = inputTranslator.ToAny(input);
 					var request = new ServiceRequest
 					{
 						Service = serviceId,
 						Method = methodId,
-						Param = p
+						Param = inputTranslator.ToAny(input)
 					};
 					var client = new Protos.GenericTransport.GenericTransportClient(channel);
 					return WrapRpcExceptions(GetOutputStream<TOutput>(client, request, outputTranslator, cancellationToken));
@@ -222,12 +218,11 @@ namespace GenericGrpcStandard.Client
 				{
 					IMessageTranslator<TInput> inputTranslator = new MessageTranslator<TInput>();
 					IMessageTranslator<TOutput> outputTranslator = new MessageTranslator<TOutput>();
-					Google.Protobuf.WellKnownTypes.Any p = inputTranslator.ToAny(input);
 					var request = new ServiceRequest
 					{
 						Service = serviceId,
 						Method = methodId,
-						Param = p
+						Param = inputTranslator.ToAny(input)
 					};
 					return WrapRpcExceptions(GetOutputStream<TOutput>(connectionKey, request, outputTranslator, setup, cleanup, cancellationToken));
 				}
@@ -277,9 +272,7 @@ namespace GenericGrpcStandard.Client
 			using var call = client.InvokeStreamed(inputPacket);
 			while (call.ResponseStream.MoveNext(cancellationToken).GetAwaiter().GetResult())
 			{
-				ServiceResponse output = call.ResponseStream.Current;
-				TOutput outputType = translator.FromAny(output.Response);
-				yield return outputType;
+				yield return translator.FromAny(call.ResponseStream.Current.Response);
 			}
 		}
 
@@ -305,9 +298,7 @@ namespace GenericGrpcStandard.Client
 				using var call = client.InvokeStreamed(inputPacket);
 				while (call.ResponseStream.MoveNext(cancellationToken).GetAwaiter().GetResult())
 				{
-					ServiceResponse output = call.ResponseStream.Current;
-					TOutput outputType = translator.FromAny(output.Response);
-					yield return outputType;
+					yield return translator.FromAny(call.ResponseStream.Current.Response);
 				}
 			}
 			finally
