@@ -35,7 +35,7 @@ namespace GenericGrpcStandard.Attributes
 		public string Name { get; }
 
 		/// <summary>
-		/// Provides instntiation mode of an IDependencyInjectionService if the class is registered to one.
+		/// Provides instantiation mode of an IDependencyInjectionService if the class is registered to one.
 		/// </summary>
 		public bool IsSingleton { get; set; }
 

@@ -256,7 +256,7 @@ namespace GenericGrpcStandard.Client
 		}
 
 		/// <summary>
-		/// Provides a wrapping<see cref="IEnumerable{T}"/> around the stream of server-streamed outputs for the specified service Method.
+		/// Provides a wrapping <see cref="IEnumerable{T}"/> around the stream of server-streamed outputs for the specified service Method.
 		/// </summary>
 		/// <typeparam name="TOutput">Output stream element type.</typeparam>
 		/// <param name="client">The gRPC client.</param>
